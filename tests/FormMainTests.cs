@@ -177,12 +177,13 @@ namespace Resistance.Tests
 					if (boxes[i] == "editCurrent")
 						Choose(form, "radioBtnCurrent");
 					string before = Snapshot(form);
+					string typedOver = Find(form, boxes[i]).Text;
 					Enter(form, boxes[i], bad[i]);
 					Assert.Equal(new string[] { "Input error!: Please enter a number!" }, shown);
 					shown.Clear();
 					// The focus stays in the box until the text parses; restore it so the next box
 					// can be reached.
-					Find(form, boxes[i]).Text = before.Split('|')[i];
+					Find(form, boxes[i]).Text = typedOver;
 					Assert.Equal(before, Snapshot(form));
 				}
 				closer.Stop();
