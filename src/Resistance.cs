@@ -252,12 +252,17 @@ namespace Resistance
 				radioBtnCurrent.Checked = true;
 			}
 			// Every value is rewritten with two decimals, so derived values are refreshed after
-			// each input.
+			// each input. The boxes then count as unmodified, so only text the user typed is parsed
+			// back, never a rounded value.
 			editResistance.Text = r.Resistance.ToString("0.00", cultureInfo);
 			editVoltage.Text = r.Voltage.ToString("0.00", cultureInfo);
 			editCurrent.Text = r.Current.ToString("0.00", cultureInfo);
 			editPower.Text = r.Power.ToString("0.00", cultureInfo);
 			editMaxPower.Text = r.MaxPower.ToString("0.00", cultureInfo);
+			editResistance.Modified = false;
+			editVoltage.Modified = false;
+			editCurrent.Modified = false;
+			editMaxPower.Modified = false;
 		}
 
 		private bool ValidateDouble(string text)
@@ -503,7 +508,8 @@ namespace Resistance
 		{
 			// A non-positive value is ignored by the setter. GetData then shows the old resistance
 			// again.
-			r.Resistance = Double.Parse(editResistance.Text);
+			if (editResistance.Modified)
+				r.Resistance = Double.Parse(editResistance.Text);
 			GetData();
 		}
 
@@ -517,7 +523,8 @@ namespace Resistance
 
 		private void editVoltage_Validated(object sender, EventArgs e)
 		{
-			r.Voltage = Double.Parse(editVoltage.Text);
+			if (editVoltage.Modified)
+				r.Voltage = Double.Parse(editVoltage.Text);
 			GetData();
 		}
 
@@ -531,7 +538,8 @@ namespace Resistance
 
 		private void editCurrent_Validated(object sender, EventArgs e)
 		{
-			r.Current = Double.Parse(editCurrent.Text);
+			if (editCurrent.Modified)
+				r.Current = Double.Parse(editCurrent.Text);
 			GetData();
 		}
 
@@ -545,7 +553,8 @@ namespace Resistance
 
 		private void editMaxPower_Validated(object sender, EventArgs e)
 		{
-			r.MaxPower = Double.Parse(editMaxPower.Text);
+			if (editMaxPower.Modified)
+				r.MaxPower = Double.Parse(editMaxPower.Text);
 			GetData();
 		}
 

@@ -26,6 +26,14 @@ namespace Resistance.Tests
 		{
 			Find(form, box).Focus();
 			Find(form, box).Text = text;
+			((TextBox) Find(form, box)).Modified = true;
+			TabThrough(form, box);
+		}
+
+		// Moves the focus into a box and on again without typing.
+		static void TabThrough(Form form, string box)
+		{
+			Find(form, box).Focus();
 			Find(form, "btnClose").Focus();
 			Application.DoEvents();
 		}
@@ -76,6 +84,11 @@ namespace Resistance.Tests
 		public void ResistanceKeepsTheSourceQuantityFixed()
 		{
 			using (FormMain form = Open()) {
+				// Passing through a box keeps the precise value behind its rounded text.
+				Enter(form, "editResistance", "0.016");
+				TabThrough(form, "editResistance");
+				AssertShows(form, "editCurrent", 62.5);
+
 				Enter(form, "editResistance", "4");
 				AssertShows(form, "editVoltage", 1.0);
 				AssertShows(form, "editCurrent", 0.25);
@@ -101,6 +114,11 @@ namespace Resistance.Tests
 				Enter(form, "editVoltage", "3");
 				AssertShows(form, "editCurrent", 1.5);
 				AssertShows(form, "editPower", 4.5);
+
+				Enter(form, "editVoltage", "0.004");
+				TabThrough(form, "editVoltage");
+				Enter(form, "editResistance", "0.001");
+				AssertShows(form, "editCurrent", 4.0);
 			}
 		}
 
@@ -113,6 +131,11 @@ namespace Resistance.Tests
 				Enter(form, "editCurrent", "1.5");
 				AssertShows(form, "editVoltage", 3.0);
 				AssertShows(form, "editPower", 4.5);
+
+				Enter(form, "editCurrent", "0.004");
+				TabThrough(form, "editCurrent");
+				Enter(form, "editResistance", "1000");
+				AssertShows(form, "editVoltage", 4.0);
 			}
 		}
 
@@ -120,6 +143,9 @@ namespace Resistance.Tests
 		public void MaxPowerJudgesOverloadAgain()
 		{
 			using (FormMain form = Open()) {
+				Enter(form, "editMaxPower", "0.996");
+				TabThrough(form, "editMaxPower");
+				Assert.True(ShowsOverload(form));
 				Enter(form, "editMaxPower", "0.5");
 				Assert.True(ShowsOverload(form));
 				Enter(form, "editMaxPower", "0");
