@@ -34,7 +34,7 @@ namespace Resistance
 
 
 	//
-	// Resistor class containing the resistment
+	// Resistor class containing the resistance
 	//
 	public class Resistor
 	{
@@ -190,8 +190,7 @@ namespace Resistance
 			if (overloadNow != overload) {
 				overload = overloadNow;
 				if (overloadEventHandler != null) {
-					OverloadEventArgs args = new OverloadEventArgs(overloadNow);
-					overloadEventHandler(this, args);
+					overloadEventHandler(this, new OverloadEventArgs(overloadNow));
 				}
 			}
 			overload = power > maxPower;
@@ -234,7 +233,7 @@ namespace Resistance
 			GetData();
 			// Image 0 is the normal icon and image 1 the overload icon. The start state is not
 			// overloaded.
-			pictureBox.Image = (Image) imageList.Images[0];
+			pictureBox.Image = imageList.Images[0];
 			r.OverloadChanged += new OverloadEventHandler(OnOverloadChanged);
 		}
 
