@@ -24,9 +24,10 @@ namespace Resistance.Tests
 		// Types into a box and moves the focus on, as a user pressing Tab does.
 		static void Enter(Form form, string box, string text)
 		{
-			Find(form, box).Focus();
-			Find(form, box).Text = text;
-			((TextBox) Find(form, box)).Modified = true;
+			TextBox edit = (TextBox) Find(form, box);
+			edit.Focus();
+			edit.Text = text;
+			edit.Modified = true;
 			TabThrough(form, box);
 		}
 
